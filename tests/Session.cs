@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -66,7 +67,11 @@ public sealed class Session : IDisposable
 
 	public static string Sprite(string name, string child) { return Child(name, child).GetComponent<UISprite>().spriteName; }
 
-	public static bool Parked(string name) { return Math.Abs(Find(name).transform.position.x) >= 1500; }
+	public static bool Parked(string name)
+	{
+		Vector3 p = Find(name).transform.position;
+		return Math.Abs(p.x) >= 1500 || Math.Abs(p.y) >= 1500;
+	}
 
 	/// <summary>From Title to the map, then a tap on the stage's button through the map background.</summary>
 	public void OpenStage(int stage)
@@ -86,24 +91,24 @@ public sealed class Session : IDisposable
 
 	public Grid Board { get { return Find("GameManager").GetComponent<Grid>(); } }
 
-	/// <summary>Taps the first cell (column by column, bottom up) whose group of same colours reaches the size.</summary>
-	public bool TapGroup(int size = 2, Func<CubeScript, bool> where = null)
+	/// <summary>Taps a cell of the smallest (or the largest) group of at least min cubes that passes the check.</summary>
+	public bool TapGroup(int min = 2, Func<List<CubeScript>, bool> where = null, bool largest = false)
 	{
 		Grid grid = Board;
+		List<CubeScript> best = null;
 		for (int x = 0; x < G.rows; x++)
 		{
 			for (int y = 0; y < G.cols; y++)
 			{
 				CubeScript cube = grid.grid[x, y];
-				if (cube == null || grid.locks[x, y] != 0 || cube.isSkull || cube.isRandom || (where != null && !where(cube))) continue;
-				if (Group(grid, x, y) >= size)
-				{
-					Tap(x, y);
-					return true;
-				}
+				if (cube == null || grid.locks[x, y] != 0 || cube.isSkull || cube.isRandom) continue;
+				List<CubeScript> group = Group(grid, x, y);
+				if (group.Count >= min && (best == null || (largest ? group.Count > best.Count : group.Count < best.Count)) && (where == null || where(group))) best = group;
 			}
 		}
-		return false;
+		if (best == null) return false;
+		Tap(best[0].x, best[0].y);
+		return true;
 	}
 
 	public void Tap(int x, int y)
@@ -111,27 +116,38 @@ public sealed class Session : IDisposable
 		Run("tap " + Player.CellX(x) + " " + Player.CellY(y), "wait 2");
 	}
 
-	/// <summary>The size of the same-coloured group at a cell, as the board shows it.</summary>
-	public static int Group(Grid grid, int x, int y)
+	/// <summary>The same-coloured group at a cell, as the board shows it.</summary>
+	public static List<CubeScript> Group(Grid grid, int x, int y)
 	{
 		int colour = grid.grid[x, y].num;
-		bool[,] seen = new bool[G.rows, G.cols];
-		int count = 0;
-		System.Collections.Generic.Stack<(int, int)> open = new System.Collections.Generic.Stack<(int, int)>();
-		open.Push((x, y));
+		List<CubeScript> group = new List<CubeScript>();
+		Stack<CubeScript> open = new Stack<CubeScript>();
+		open.Push(grid.grid[x, y]);
 		while (open.Count > 0)
 		{
-			(int cx, int cy) = open.Pop();
-			if (cx < 0 || cy < 0 || cx >= G.rows || cy >= G.cols || seen[cx, cy]) continue;
-			if (grid.grid[cx, cy] == null || grid.locks[cx, cy] != 0 || grid.grid[cx, cy].num != colour) continue;
-			seen[cx, cy] = true;
-			count++;
-			open.Push((cx + 1, cy));
-			open.Push((cx - 1, cy));
-			open.Push((cx, cy + 1));
-			open.Push((cx, cy - 1));
+			CubeScript c = open.Pop();
+			if (c == null || group.Contains(c) || grid.locks[c.x, c.y] != 0 || c.num != colour) continue;
+			group.Add(c);
+			if (c.x > 0) open.Push(grid.grid[c.x - 1, c.y]);
+			if (c.x < G.rows - 1) open.Push(grid.grid[c.x + 1, c.y]);
+			if (c.y > 0) open.Push(grid.grid[c.x, c.y - 1]);
+			if (c.y < G.cols - 1) open.Push(grid.grid[c.x, c.y + 1]);
 		}
-		return count;
+		return group;
+	}
+
+	public static string Turns { get { return Text("Panel_UI", "timeCount"); } }
+
+	public static int Score { get { return int.Parse(Text("Panel_UI", "totalScoreTxt")); } }
+
+	/// <summary>Plays a tutorial as a new user would: the hand when it shows, else the background.</summary>
+	public void Tutorial(Func<bool> done)
+	{
+		for (int i = 0; i < 40 && !done(); i++)
+		{
+			if (Player.Click("hand") || Player.Click("bgColl")) Run("wait 1.6");
+			else Run("wait 0.5");
+		}
 	}
 
 	public void Dispose()
