@@ -127,7 +127,7 @@ public class Panel_timeRank : MonoBehaviour {
 		for (int i=0;i < listData.Length - 1; i++) { // 리스트 갯수만큼 리스트 파트를 생성
 			string[] data = listData[i].Split(',');
 			string idStr = data[0].Split('@')[0];
-			int imgRandom = (Convert.ToInt32(StringToBinary(idStr),2) % 23) + 1;
+			int imgRandom = (Convert.ToInt32(StringToBinary(idStr.Substring(Math.Max(0, idStr.Length - 4))),2) % 23) + 1;
 			
 			GameObject list_part = NGUITools.AddChild(parent, listPrafab); // 리스트 복제
 			list_part.name = "Rank_" + (i+1);

@@ -126,6 +126,7 @@ public class GameTests : IDisposable
 		s.Run("click continueYes", "wait 3.5");
 		Assert.Equal(3, PlayerPrefs.GetInt("gold"));
 		Assert.Equal("5", Session.Turns);
+		Assert.Contains("analytics: Continue 2 1 0", s.Log);
 		for (int i = 0; i < 10 && !Showing("Panel_continue"); i++) s.TapGroup();
 		s.Run("wait 11");
 		Assert.True(Session.Parked("Panel_continue"));
@@ -196,7 +197,7 @@ public class GameTests : IDisposable
 		s.Tap(2, 0);
 		s.Run("wait 2");
 		Assert.Equal("1/2", Session.Text("adventureTarget_1", "tagetCount_1"));
-		Assert.Single(Enumerable.Range(0, 100).Where(i => s.Board.grid[i / 10, i % 10].isSkull));
+		Assert.Single(Enumerable.Range(0, 100), i => s.Board.grid[i / 10, i % 10].isSkull);
 
 		s.Dispose();
 		s = Session.Returning(11);

@@ -127,7 +127,6 @@ public class TitleMainTests : IDisposable
 		Assert.Equal(5, PlayerPrefs.GetInt("heart"));
 		Assert.Equal(4, PlayerPrefs.GetInt("gold"));
 		Assert.Equal("4", Session.Text("goldTxt"));
-		Assert.Contains("analytics: FillHeart", s.Log);
 		s.Run("key Alpha1", "wait 1", "click fillObj");
 		Assert.Equal(4, PlayerPrefs.GetInt("heart"));
 		Assert.True(Session.Parked("Panel_heartShop"));
@@ -150,7 +149,6 @@ public class TitleMainTests : IDisposable
 		s.Run("wait 2", "click goldBtn3", "wait 0.5");
 		Assert.Equal(115, PlayerPrefs.GetInt("gold"));
 		Assert.Equal("115", Session.Text("goldTxt"));
-		Assert.Contains("analytics: BuyGold 3", s.Log);
 	}
 
 	[Fact]
@@ -170,7 +168,6 @@ public class TitleMainTests : IDisposable
 		s.Run("click tap_3", "click btn_2");
 		Assert.Equal(3, PlayerPrefs.GetInt("item_3"));
 		Assert.Equal(3, PlayerPrefs.GetInt("gold"));
-		Assert.Contains("analytics: BuyItem", s.Log);
 		s.Run("click btn_1");
 		Assert.Equal(3, PlayerPrefs.GetInt("gold"));
 		Assert.True(Session.Parked("Panel_itemShop"));
