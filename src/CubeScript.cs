@@ -241,12 +241,13 @@ public class CubeScript : MonoBehaviour {
 	public void removeRandom()
 	{
 		isRandom = false;
-		int idx = UnityEngine.Random.Range(1, G.maxColor);
+		int idx = UnityEngine.Random.Range(1, G.maxColor+1);
 		set(idx);
 		ice.enabled = true;
 		
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_random"), 0.7f);
 
+		randomImgNum = 1;
 		randomMotion();
 	}
 
@@ -255,12 +256,12 @@ public class CubeScript : MonoBehaviour {
 		isIce = false;
 		ice.enabled = true;
 				
+		iceImgNum = 1;
 		iceMotion();
 	}
 
 	/// <summary>
-	/// Steps frames Effect_Ice_1 to 5 every 0.1 seconds; iceImgNum is never reset, so a second
-	/// break skips the sequence.
+	/// Steps frames Effect_Ice_1 to 5 every 0.1 seconds, then hides the ice sprite.
 	/// </summary>
 	void iceMotion()
 	{

@@ -405,6 +405,7 @@ public class GameManager : MonoBehaviour {
 		
 		// Locks are reset before cubes are placed, because makeCube and reposCube read grid.locks
 		// to hide cubes under lock 2 or 3.
+		if(grid.ready) grid.lockReset();
 		grid.initLock();
 
 		// The first round builds new cube objects. Later rounds reuse the existing ones through
@@ -2024,6 +2025,7 @@ public class GameManager : MonoBehaviour {
 		}
 		else if(G.maxColor == 4)
 		{
+			brick4.SetActive(true);
 			brick5.SetActive(false);
 		}
 		else

@@ -31,9 +31,9 @@ public class LoadVars : Singleton<LoadVars>
 		{
 			string[] strStar = getStar.Split(","[0]);
 			int length_Star = strStar.Length -1;
-			if(length_Star > Vars.maxStage)
+			if(length_Star > Vars.maxStage+1)
 			{
-				length_Star = Vars.maxStage;
+				length_Star = Vars.maxStage+1;
 			}
 			for (int j=1 ; j < length_Star ; j++)
 			{
@@ -51,9 +51,9 @@ public class LoadVars : Singleton<LoadVars>
 		{
 			string[] strScore = getScore.Split(","[0]);
 			int length_Score = strScore.Length -1;
-			if(length_Score > Vars.maxStage)
+			if(length_Score > Vars.maxStage+1)
 			{
-				length_Score = Vars.maxStage;
+				length_Score = Vars.maxStage+1;
 			}
 			for (int j=0 ; j < length_Score ; j++)
 			{

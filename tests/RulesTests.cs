@@ -103,6 +103,8 @@ public class RulesTests : IDisposable
 		Vars.star[1] = 3;
 		Vars.star[2] = 1;
 		Vars.score[2] = 1234;
+		Vars.star[300] = 2;
+		Vars.score[300] = 77;
 		vars.saveStar();
 		vars.saveScore();
 		Vars.star[2] = 0;
@@ -111,6 +113,8 @@ public class RulesTests : IDisposable
 		Assert.Equal(1, Vars.star[2]);
 		Assert.Equal(3, Vars.star[1]);
 		Assert.Equal(1234, Vars.score[2]);
+		Assert.Equal(2, Vars.star[300]);
+		Assert.Equal(77, Vars.score[300]);
 		Assert.Equal(0, Vars.score[3]);
 	}
 
