@@ -16,7 +16,6 @@ public class GameServer
 	{
 		public string id;
 		public string nick;
-		public int stage;
 		public int timeScore;
 	}
 
@@ -117,7 +116,7 @@ public class GameServer
 		if (state == "change")
 		{
 			string id = q.GetValueOrDefault("id", "");
-			players[id] = new Ranked { id = id, nick = q.GetValueOrDefault("nick", ""), stage = Number(q, "stage"), timeScore = Number(q, "timeScore") };
+			players[id] = new Ranked { id = id, nick = q.GetValueOrDefault("nick", ""), timeScore = Number(q, "timeScore") };
 			return "success";
 		}
 		int above = players.Values.Count(p => p.timeScore > Number(q, "timeScore"));

@@ -6,7 +6,6 @@ using UnityEngine;
 public class AdMobManager : MonoBehaviour
 {
 	public bool bannerVisible;
-	public int interstitialsShown;
 	bool initialized;
 	bool interstitialReady;
 
@@ -22,7 +21,6 @@ public class AdMobManager : MonoBehaviour
 	{
 		if (!interstitialReady) return;
 		interstitialReady = false;
-		interstitialsShown++;
 		Debug.Log("ad: interstitial shown");
 	}
 

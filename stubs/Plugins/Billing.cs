@@ -30,7 +30,6 @@ public class GooglePurchaseTemplate
 
 public class GoogleProductTemplate
 {
-	public string SKU;
 	public string Title;
 	public string OriginalJson;
 }
@@ -93,7 +92,7 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
 			Inventory.Products.Clear();
 			foreach (string sku in skus)
 			{
-				Inventory.Products.Add(new GoogleProductTemplate { SKU = sku, Title = sku, OriginalJson = "{\"productId\":\"" + sku + "\"}" });
+				Inventory.Products.Add(new GoogleProductTemplate { Title = sku, OriginalJson = "{\"productId\":\"" + sku + "\"}" });
 			}
 			if (ActionRetrieveProducsFinished != null) ActionRetrieveProducsFinished(new BillingResult(connected ? 0 : 3, null));
 		});

@@ -43,17 +43,11 @@ public class UITexture : UIWidget
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
-	public bool selected;
 
 	public string text
 	{
 		get { return label != null ? label.text : ""; }
 		set { if (label != null) label.text = value; }
-	}
-
-	void OnSelect(bool isSelected)
-	{
-		selected = isSelected;
 	}
 }
 

@@ -414,7 +414,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Report(Exception e)
+		static void Report(Exception e)
 		{
 			string where = (e.StackTrace ?? "").Split('\n').Select(s => s.Trim()).FirstOrDefault(s => s.Length > 0 && !s.StartsWith("at System.")) ?? "";
 			Log(e.GetType().Name + ": " + e.Message + " " + where);

@@ -276,16 +276,16 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public string clip;
-		public bool isPlaying;
 
 		public bool Play(string animation)
 		{
 			clip = animation;
-			isPlaying = true;
 			return true;
 		}
 
-		public void Stop() { isPlaying = false; }
+		public void Stop()
+		{
+		}
 	}
 
 	public class ParticleSystem : Component

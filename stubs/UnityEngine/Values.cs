@@ -122,11 +122,10 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Escape, Return, Space, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
+		None, Escape, A, Alpha0, Alpha1, Alpha2, Alpha3
 	}
 
-	public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { Android }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }
