@@ -126,11 +126,15 @@ public class Player
 		Frame();
 	}
 
-	/// <summary>A message from the Android side, such as the account handed to "androidMng".</summary>
+	/// <summary>The messages that reach the scripts from outside them: the account from the Android side, and the time button that the menu hides.</summary>
+	static readonly string[] Messages = { "androidMng ReceiveAccount", "MenuManager timeModeRank" };
+
+	/// <summary>One of the Messages, such as the account handed to "androidMng".</summary>
 	public void Send(string name, string method, string arg)
 	{
 		GameObject go = GameObject.Find(name);
-		if (go == null) Print("refused: no active object " + name);
+		if (!Messages.Contains(name + " " + method)) Print("refused: " + name + " " + method + " is not a message from outside the scripts");
+		else if (go == null) Print("refused: no active object " + name);
 		else if (arg == null) go.SendMessage(method);
 		else go.SendMessage(method, arg);
 		Frame();

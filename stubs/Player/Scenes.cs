@@ -205,6 +205,7 @@ public static class Scenes
 		root.AddComponent<Grid>();
 		GameManager game = root.AddComponent<GameManager>();
 		game.panel_UI = Root("Panel_UI").AddComponent<Panel_UI>();
+		HiddenParents(game.panel_UI);
 		game.parent = Child(root, "parent");
 		game.effectPanel = Child(root, "effectPanel");
 		game.cubePrefab = Prefab("cubePrefab", typeof(CubeScript));
@@ -213,7 +214,7 @@ public static class Scenes
 		game.cubeEmpty = Prefab("cubeEmpty");
 		game.comboEffectPrefab = Prefab("comboEffect", typeof(ComboEffect));
 		game.winPopEffect = Prefab("winPopEffect", typeof(EffectPop));
-		for (int i = 0; i <= 4; i++) Set(game, "popPrefab_" + i, Prefab("popEffect_" + i, typeof(PopParticle)));
+		for (int i = 0; i <= 4; i++) Set(game, "popPrefab_" + i, Prefab("popEffect_" + i, typeof(PopParticle), typeof(ClearEffect)));
 		game.addScorePrefab = Prefab("addScore", typeof(ScoreEffect));
 		game.skullEffect = Prefab("skullEffect", typeof(ClearEffect));
 		game.boomEffect = Prefab("boomEffect", typeof(BombScript));
@@ -270,6 +271,19 @@ public static class Scenes
 		ui.goldObj.name = "goldBtn";
 		Button(ui.goldObj, root, "buyGold");
 		Button(Child(ui.itemScriptObj, "cancelBtn"), ui.gameObject, "itemUseCancelClick");
+	}
+
+	/// <summary>The one-shot clear effect, and the contents of the parents that Panel_UI hides, built under them.</summary>
+	static void HiddenParents(Panel_UI ui)
+	{
+		ui.clearEffect = Prefab("clearEffect", typeof(ClearEffect));
+		ui.starObj = Child(ui.gameObject, "starObj");
+		foreach (string star in new string[] { "star1", "star2", "star3", "starGuage" }) Set(ui, star, Add<UISprite>(ui.starObj, star));
+		ui.goldObj = Child(ui.gameObject, "goldObj");
+		ui.goldCountTxt = Add<UILabel>(ui.goldObj, "goldCountTxt");
+		ui.itemScriptObj = Child(ui.gameObject, "itemScriptObj");
+		ui.itemScriptImg = Add<UISprite>(ui.itemScriptObj, "itemScriptImg");
+		ui.itemScriptTxt = Add<UILabel>(ui.itemScriptObj, "itemScriptTxt");
 	}
 
 	static GameObject GameEnd(GameObject root)
