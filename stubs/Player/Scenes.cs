@@ -217,6 +217,7 @@ public static class Scenes
 		for (int i = 0; i <= 4; i++) Set(game, "popPrefab_" + i, Prefab("popEffect_" + i, typeof(PopParticle), typeof(ClearEffect)));
 		game.addScorePrefab = Prefab("addScore", typeof(ScoreEffect));
 		game.skullEffect = Prefab("skullEffect", typeof(ClearEffect));
+		game.panel_UI.clearEffect = Prefab("clearEffect", typeof(ClearEffect));
 		game.boomEffect = Prefab("boomEffect", typeof(BombScript));
 		game.bombEffect = Prefab("bombEffect", typeof(bombEffect));
 		game.hammerEffect = Prefab("hammerEffect", typeof(hammerEffect));
@@ -273,10 +274,9 @@ public static class Scenes
 		Button(Child(ui.itemScriptObj, "cancelBtn"), ui.gameObject, "itemUseCancelClick");
 	}
 
-	/// <summary>The one-shot clear effect, and the contents of the parents that Panel_UI hides, built under them.</summary>
+	/// <summary>The contents of the parents that Panel_UI hides, built under them.</summary>
 	static void HiddenParents(Panel_UI ui)
 	{
-		ui.clearEffect = Prefab("clearEffect", typeof(ClearEffect));
 		ui.starObj = Child(ui.gameObject, "starObj");
 		foreach (string star in new string[] { "star1", "star2", "star3", "starGuage" }) Set(ui, star, Add<UISprite>(ui.starObj, star));
 		ui.goldObj = Child(ui.gameObject, "goldObj");
