@@ -1222,7 +1222,7 @@ public class GameManager : MonoBehaviour {
 					// n is the number of empty cells below this cube in the same column.
 					for (int k = 1; k < j + 1; k++)
 					{
-						if (grid.nums[i, j - k] == 0  && grid.locks[i,j] != 3 )
+						if (grid.nums[i, j - k] == 0  && grid.locks[i,j] != 3 && grid.locks[i,j-k] != 3 )
 						{							
 							n++;
 						}
@@ -1638,6 +1638,17 @@ public class GameManager : MonoBehaviour {
 			}
 			
 			
+		}
+		else if(Vars.mode == Vars.MODE.ADVENTURE && panel_UI.isTurnMode)
+		{
+			// No chain is left, so the round ends here: a win when every goal is met, else out of
+			// turns. Time modes end when their clock runs out.
+			while(effectCount > 0)
+			{
+				yield return new WaitForSeconds(0.1f);
+			}
+			if(panel_UI.clearCheck()) gameWin();
+			else turnOver();
 		}
 		
 		

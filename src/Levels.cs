@@ -185,7 +185,11 @@ public class Levels : Singleton<Levels>
 
 		if(getData.error != null)
 		{
-
+			// The download failed, so the stage is read from the game's own level files instead.
+			Debug.Log("level download failed: " + getData.error);
+			Load(selectStage);
+			if(GameObject.Find("MenuManager")) GameObject.Find("MenuManager").SendMessage("loadStage");
+			else if(GameObject.Find("GameManager")) GameObject.Find("GameManager").SendMessage("nextAdventure");
 		}
 		else
 		{
@@ -256,6 +260,8 @@ public class Levels : Singleton<Levels>
 						{
 							skip = true;
 							reader.Close();
+							if(GameObject.Find("MenuManager")) GameObject.Find("MenuManager").SendMessage("loadStage");
+							else if(GameObject.Find("GameManager")) GameObject.Find("GameManager").SendMessage("nextAdventure");
 						}
 					}
 				}

@@ -604,6 +604,7 @@ public class Panel_UI : MonoBehaviour {
 	/////////////////////어드벤쳐  관련
 	public void resetAdventureVars(){
 		a_scoreClear = false;		
+		a_target_num_1 = a_target_num_2 = a_target_num_3 = a_target_num_4 = 0;
 		if(int.Parse(Vars.targetData["target_1"].ToString())>0){
 		}
 		setAdventureTarget(1, adventureTarget_1, Vars.targetData["target_1"].ToString());

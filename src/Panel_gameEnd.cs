@@ -119,6 +119,10 @@ public class Panel_gameEnd : MonoBehaviour {
         resultTxt.text = "level Clear";
 
         nextBtn.SetActive(true);
+        // The win gives back a heart, so retry is usable again after a lose with no hearts.
+        retryBtn.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
+        retryBtn.transform.FindChild("img").GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
+        retryBtn.GetComponent<BoxCollider>().enabled = true;
         // With a next button there are three buttons spaced 170 apart. lose() uses a two-button
         // layout at ±110 instead.
         nextBtn.transform.localPosition = new Vector3(170, -305, 0);
@@ -182,6 +186,7 @@ public class Panel_gameEnd : MonoBehaviour {
             {
                 Vars.score[Vars.curStage] = manager.panel_UI.getScore();
                 Singleton<LoadVars>.Instance.saveScore();
+                newImg.enabled = true;
 
                 int starCount = 0;
                 if (manager.panel_UI.getScore() >= manager.panel_UI.starScore_1)
@@ -205,8 +210,8 @@ public class Panel_gameEnd : MonoBehaviour {
             }
             else
             {
-                // When the score is not a new best, the NEW badge is hidden. It is never
-                // re-enabled in this class.
+                // When the score is not a new best, the NEW badge is hidden. A new best shows it
+                // again.
                 newImg.enabled = false;
                 catObj.SetActive(true);
             }
@@ -425,6 +430,12 @@ public class Panel_gameEnd : MonoBehaviour {
                 retryBtn.GetComponent<UISprite>().color = new Color(0.6f, 0.6f, 0.6f, 1);
                 retryBtn.transform.FindChild("img").GetComponent<UISprite>().color = new Color(0.6f, 0.6f, 0.6f, 1);
                 retryBtn.GetComponent<BoxCollider>().enabled = false;
+            }
+            else
+            {
+                retryBtn.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
+                retryBtn.transform.FindChild("img").GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
+                retryBtn.GetComponent<BoxCollider>().enabled = true;
             }
 
             frame_preview.transform.localPosition = new Vector3(0, 0, 0);

@@ -1012,6 +1012,7 @@ public class Panel_tuto : MonoBehaviour {
 			//animation이 켜짐.
 			scriptBox.animation.Play("ItemScriptAnim");
 
+			targetBox.enabled = true;
 			targetBox.width = 300;
 			targetBox.height = 116;
 			targetBox.transform.localPosition = new Vector3(-235, -586, 0);

@@ -138,6 +138,42 @@ public class GameTests : IDisposable
 		Assert.Equal("22", Session.Turns);
 	}
 
+	[Fact]
+	public void AContinuedWinAfterAZeroHeartLoseOffersRetryAgain()
+	{
+		s = Session.Returning(10, gold: 10);
+		PlayerPrefs.SetInt("heart", 1);
+		PlayerPrefs.SetInt("lastHeartChargeTime", LoadVars.Instance.curTimeToInt());
+		s.Play(11);
+		for (int i = 0; i < 30 && !Showing("Panel_continue"); i++) s.TapGroup();
+		Assert.False(Session.Find("retryBtn").GetComponent<BoxCollider>().enabled);
+		s.Run("click continueYes", "wait 3.5");
+		for (int i = 0; i < 5 && Session.Parked("Panel_gameEnd"); i++) s.TapGroup(2, null, true);
+		s.Run("wait 30");
+		Assert.Equal("level Clear", Session.Text("Panel_gameEnd", "resultTxt"));
+		Assert.Equal(1, Vars.heart);
+		Assert.True(s.Player.Click("retryBtn"));
+	}
+
+	[Fact]
+	public void ABoardWithNoChainLeftEndsTheRound()
+	{
+		s = Session.Returning(1);
+		s.Play(2);
+		Grid grid = s.Board;
+		CubeScript start = Enumerable.Range(0, 100).Select(c => grid.grid[c / 10, c % 10]).First(c => Session.Group(grid, c.x, c.y).Count > 1);
+		s.Run("tap " + Player.CellX(start.x) + " " + Player.CellY(start.y));
+		for (int i = 0; i < 60; i++)
+		{
+			for (int c = 0; c < 100; c++)
+			{
+				if (grid.grid[c / 10, c % 10] != null) grid.grid[c / 10, c % 10].num = 1 + (c / 10 + c % 10) % 2;
+			}
+			s.Run("wait 0.05");
+		}
+		Assert.True(Showing("Panel_continue"));
+	}
+
 	/// <summary>Plays the stage with the largest groups until the result panel shows.</summary>
 	void Win(int stage)
 	{
@@ -198,6 +234,13 @@ public class GameTests : IDisposable
 		s.Run("wait 2");
 		Assert.Equal("1/2", Session.Text("adventureTarget_1", "tagetCount_1"));
 		Assert.Single(Enumerable.Range(0, 100), i => s.Board.grid[i / 10, i % 10].isSkull);
+		Vars.curStage = 900;
+		Session.Find("GameManager").GetComponent<GameManager>().nextPlay();
+		s.Run("wait 6");
+		s.TapGroup();
+		s.Run("wait 2");
+		Assert.Equal("2/2", Session.Text("adventureTarget_2", "tagetCount_1"));
+		Assert.True(Session.Child("adventureTarget_2", "clear").GetComponent<UISprite>().enabled);
 
 		s.Dispose();
 		s = Session.Returning(11);
