@@ -149,7 +149,7 @@ public class LoadVars : Singleton<LoadVars>
 	}
 	public string getFillTime()
 	{
-		string fillTime = Convert_TimeText();
+		string fillTime = Vars.heart < Vars.maxHeart ? Convert_TimeText() : "";
 		if(Vars.heart == Vars.maxHeart)
 		{
 			fillTime = "FULL";

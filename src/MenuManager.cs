@@ -293,11 +293,11 @@ public class MenuManager : MonoBehaviour
 		{
 			string [] splits2 =  splits[i].Split(',');
 			string friendNum = splits2[0].Split ('@') [0];
-			if (friendNum.Contains (myNum)) {
+			if (friendNum == myNum) {
 				continue;
 			}
 			int stage = int.Parse(splits2[2].ToString ());
-			if (stage > 0)
+			if (stage > 0 && stage <= Vars.maxStage)
 			{
 				if (arrCheck[stage] == 0 && stage != Vars.clearStage + 1)
 				{
@@ -305,7 +305,7 @@ public class MenuManager : MonoBehaviour
 					int rand = System.Convert.ToInt32(LoadVars.Instance.StringToBinary(friendNum),2)%23+1;
 					
 					GameObject frinedBtn= NGUITools.AddChild (mapBtns, friendPrefab);
-					frinedBtn.transform.localPosition = new Vector3 ((float)LoadVars.Instance.btnPosX[stage-1], (float)LoadVars.Instance.btnPosY[stage-1] + 2120, 0);
+					frinedBtn.transform.localPosition = new Vector3 ((float)LoadVars.Instance.btnPosX[stage-1] * Vars.screenWid, (float)LoadVars.Instance.btnPosY[stage-1] + 2120, 0);
 					frinedBtn.transform.FindChild("img").GetComponent<UISprite>().spriteName = "unknown_"+rand;
 					frinedBtn.transform.FindChild("nick").GetComponent<UILabel>().text = splits2[1].ToString();	
 				}

@@ -138,7 +138,9 @@ public class Panel_boosterShop : MonoBehaviour
         if (Vars.gold >= cost)
         {
             resultPanel.SetActive(true);
-            // The result popup closes itself after 1.5 s whether or not the shop is still open.
+            // The result popup closes itself 1.5 s after the latest purchase, whether or not the
+            // shop is still open.
+            CancelInvoke("hideResult");
             Invoke("hideResult", 1.5f);
 
             Singleton<LoadVars>.Instance.useGold(cost);
@@ -183,7 +185,7 @@ public class Panel_boosterShop : MonoBehaviour
                 }
                 else
                 {
-                    resultTxt.text += "buy completed";
+                    resultTxt.text += " buy completed";
                 }
 
 
@@ -236,7 +238,7 @@ public class Panel_boosterShop : MonoBehaviour
                 }
                 else
                 {
-                    resultTxt.text += "buy completed";
+                    resultTxt.text += " buy completed";
                 }
 
                 PlayerPrefs.SetInt("item_2", Vars.item_2);
@@ -287,7 +289,7 @@ public class Panel_boosterShop : MonoBehaviour
                 }
                 else
                 {
-                    resultTxt.text += "buy completed";
+                    resultTxt.text += " buy completed";
                 }
 
 

@@ -166,7 +166,8 @@ public class Panel_itemShop : MonoBehaviour {
         if (Vars.gold >= cost)
         {
             resultPanel.SetActive(true);
-            // The result message closes itself after 1.5 seconds.
+            // The result message closes itself after 1.5 seconds, counted from the latest purchase.
+            CancelInvoke("hideResult");
             Invoke("hideResult", 1.5f);
             // Gold is spent before the label is read, so the label shows the new balance.
             Singleton<LoadVars>.Instance.useGold(cost);
@@ -210,7 +211,7 @@ public class Panel_itemShop : MonoBehaviour {
                 }
                 else
                 {
-                    resultTxt.text += "buy completed";
+                    resultTxt.text += " buy completed";
                 }
                 // The count is saved at once so it survives a restart.
                 PlayerPrefs.SetInt("item_1", Vars.item_1);
@@ -259,7 +260,7 @@ public class Panel_itemShop : MonoBehaviour {
                 }
                 else
                 {
-                    resultTxt.text += "buy completed";
+                    resultTxt.text += " buy completed";
                 }
                 PlayerPrefs.SetInt("item_2", Vars.item_2);
                 item_2_Txt.text = Vars.item_2.ToString();
@@ -305,7 +306,7 @@ public class Panel_itemShop : MonoBehaviour {
                 }
                 else
                 {
-                    resultTxt.text += "buy completed";
+                    resultTxt.text += " buy completed";
                 }
                 PlayerPrefs.SetInt("item_3", Vars.item_3);
                 item_3_Txt.text = Vars.item_3.ToString();

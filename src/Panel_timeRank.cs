@@ -152,7 +152,7 @@ public class Panel_timeRank : MonoBehaviour {
 			}
 
 			//본인아이디를 찾아라!!
-			if (data[0].ToString().Contains(Vars.id)) {
+			if (data[0].ToString() == Vars.id) {
 				matchMyRank = list_part;
 				list_part.GetComponent<UISprite>().color = new Color(1, 1, 0.5176471f);
 			}

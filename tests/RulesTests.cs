@@ -93,6 +93,9 @@ public class RulesTests : IDisposable
 		vars.getChargeHeartCount();
 		Assert.Equal(5, Vars.heart);
 		Assert.Equal(0, Vars.lastHeartChargeTime);
+		vars.addHeart();
+		Assert.Equal("+1", vars.getFillTime());
+		Assert.Equal(6, PlayerPrefs.GetInt("heart"));
 	}
 
 	[Fact]

@@ -187,9 +187,9 @@ namespace UnityEngine
 			invokes.Add(new Invocation { target = mb, method = method, due = now + time, rate = rate });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour mb)
+		internal static void CancelInvokes(MonoBehaviour mb, string method = null)
 		{
-			foreach (Invocation i in invokes.Where(i => ReferenceEquals(i.target, mb)).ToArray())
+			foreach (Invocation i in invokes.Where(i => ReferenceEquals(i.target, mb) && (method == null || i.method == method)).ToArray())
 			{
 				i.cancelled = true;
 				invokes.Remove(i);
