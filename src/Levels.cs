@@ -188,8 +188,6 @@ public class Levels : Singleton<Levels>
 			// The download failed, so the stage is read from the game's own level files instead.
 			Debug.Log("level download failed: " + getData.error);
 			Load(selectStage);
-			if(GameObject.Find("MenuManager")) GameObject.Find("MenuManager").SendMessage("loadStage");
-			else if(GameObject.Find("GameManager")) GameObject.Find("GameManager").SendMessage("nextAdventure");
 		}
 		else
 		{
@@ -215,14 +213,6 @@ public class Levels : Singleton<Levels>
 						{
 							skip = true;
 							reader.Close();
-							if(GameObject.Find("MenuManager"))
-							{
-								GameObject.Find("MenuManager").SendMessage("loadStage");
-							}
-							else if(GameObject.Find("GameManager"))
-							{
-								GameObject.Find("GameManager").SendMessage("nextAdventure");
-							}
 							break;
 						}
 						if(i == 0)//미션
@@ -260,12 +250,19 @@ public class Levels : Singleton<Levels>
 						{
 							skip = true;
 							reader.Close();
-							if(GameObject.Find("MenuManager")) GameObject.Find("MenuManager").SendMessage("loadStage");
-							else if(GameObject.Find("GameManager")) GameObject.Find("GameManager").SendMessage("nextAdventure");
 						}
 					}
 				}
 			}
+		}
+		// Every path ends with the stage read, so the waiting manager is told once, here.
+		if(GameObject.Find("MenuManager"))
+		{
+			GameObject.Find("MenuManager").SendMessage("loadStage");
+		}
+		else if(GameObject.Find("GameManager"))
+		{
+			GameObject.Find("GameManager").SendMessage("nextAdventure");
 		}
 	}
 

@@ -119,7 +119,8 @@ public class Panel_gameEnd : MonoBehaviour {
         resultTxt.text = "level Clear";
 
         nextBtn.SetActive(true);
-        // The win gives back a heart, so retry is usable again after a lose with no hearts.
+        // The win gives back a heart, the only way hearts return in this scene, so retry is usable
+        // again after a lose with no hearts.
         retryBtn.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
         retryBtn.transform.FindChild("img").GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
         retryBtn.GetComponent<BoxCollider>().enabled = true;
@@ -430,12 +431,6 @@ public class Panel_gameEnd : MonoBehaviour {
                 retryBtn.GetComponent<UISprite>().color = new Color(0.6f, 0.6f, 0.6f, 1);
                 retryBtn.transform.FindChild("img").GetComponent<UISprite>().color = new Color(0.6f, 0.6f, 0.6f, 1);
                 retryBtn.GetComponent<BoxCollider>().enabled = false;
-            }
-            else
-            {
-                retryBtn.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
-                retryBtn.transform.FindChild("img").GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
-                retryBtn.GetComponent<BoxCollider>().enabled = true;
             }
 
             frame_preview.transform.localPosition = new Vector3(0, 0, 0);
