@@ -686,7 +686,7 @@ public class GameManager : MonoBehaviour {
 					if(Levels.cubes[G.cols-1-j,i] == -5)
 					{
 						isLocked = false;
-						GameObject _lock = NGUITools.AddChild(parent, cubeLock) as GameObject;
+						GameObject _lock = NGUITools.AddChild(parent, cubeLock);
 						_lock.transform.localPosition = new Vector3(-startXp + i * G.g , startYp + j * G.g, 0);
 						_lock.name = "cube_Lock";	
 						grid.setLock(i, j, _lock);
@@ -694,7 +694,7 @@ public class GameManager : MonoBehaviour {
 					if(Levels.cubes[G.cols-1-j,i] == -6)
 					{
 						isLocked = false;
-						GameObject _lock = NGUITools.AddChild(parent, cubeNull) as GameObject;
+						GameObject _lock = NGUITools.AddChild(parent, cubeNull);
 						_lock.transform.localPosition = new Vector3(-startXp + i * G.g , startYp + j * G.g, 0);
 						_lock.name = "cube_Null";	
 						grid.setNull(i, j , _lock);
@@ -702,7 +702,7 @@ public class GameManager : MonoBehaviour {
 					if(Levels.cubes[G.cols-1-j,i] == 9)
 					{
 						isLocked = false;
-						GameObject _lock = NGUITools.AddChild(parent, cubeEmpty) as GameObject;
+						GameObject _lock = NGUITools.AddChild(parent, cubeEmpty);
 						_lock.transform.localPosition = new Vector3(-startXp + i * G.g , startYp + j * G.g, 0);
 						_lock.name = "cube_Empty";	
 						grid.setEmpty(i, j , _lock);
@@ -779,7 +779,7 @@ public class GameManager : MonoBehaviour {
 					if(Levels.cubes[G.cols-1-j,i] == -5)
 					{
 						isLocked = false;
-						GameObject _lock = NGUITools.AddChild(parent, cubeLock) as GameObject;
+						GameObject _lock = NGUITools.AddChild(parent, cubeLock);
 						_lock.transform.localPosition = new Vector3(-startXp + i * G.g , startYp + j * G.g, 0);
 						_lock.name = "cube_Lock";	
 						grid.setLock(i, j, _lock);
@@ -787,7 +787,7 @@ public class GameManager : MonoBehaviour {
 					if(Levels.cubes[G.cols-1-j,i] == -6)
 					{
 						isLocked = false;
-						GameObject _lock = NGUITools.AddChild(parent, cubeNull) as GameObject;
+						GameObject _lock = NGUITools.AddChild(parent, cubeNull);
 						_lock.transform.localPosition = new Vector3(-startXp + i * G.g , startYp + j * G.g, 0);
 						_lock.name = "cube_Null";	
 						grid.setNull(i, j , _lock);
@@ -795,7 +795,7 @@ public class GameManager : MonoBehaviour {
 					if(Levels.cubes[G.cols-1-j,i] == 9)
 					{
 						isLocked = false;
-						GameObject _lock = NGUITools.AddChild(parent, cubeEmpty) as GameObject;
+						GameObject _lock = NGUITools.AddChild(parent, cubeEmpty);
 						_lock.transform.localPosition = new Vector3(-startXp + i * G.g , startYp + j * G.g, 0);
 						_lock.name = "cube_Empty";	
 						grid.setEmpty(i, j , _lock);
@@ -854,7 +854,7 @@ public class GameManager : MonoBehaviour {
 		float startXp = G.rows * G.g /2 - G.g/2;
 		float startYp = -160 - G.cols * G.g /2 + G.g/2;
 		
-		GameObject obj  = NGUITools.AddChild(parent, cubePrefab) as GameObject;
+		GameObject obj  = NGUITools.AddChild(parent, cubePrefab);
 		obj.transform.localPosition = new Vector3(-startXp + x * G.g , cubeStartPosY, 0);
 		
 		// The integer overload of Random.Range excludes its maximum, so this draws colours 1 to
@@ -1119,7 +1119,7 @@ public class GameManager : MonoBehaviour {
 
 
 			//effectEx
-			GameObject scoreEffect = NGUITools.AddChild(effectPanel, addScorePrefab) as GameObject;
+			GameObject scoreEffect = NGUITools.AddChild(effectPanel, addScorePrefab);
 			scoreEffect.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;
 			scoreEffect.SendMessage("init", add, SendMessageOptions.DontRequireReceiver);
 			
@@ -1144,7 +1144,7 @@ public class GameManager : MonoBehaviour {
 			{
 				if(grid.grid[list[i].x, list[i].y].isSkull) 
 				{
-					GameObject skull = NGUITools.AddChild(effectPanel, skullEffect) as GameObject;
+					GameObject skull = NGUITools.AddChild(effectPanel, skullEffect);
 					skull.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;	
 					
 					panel_UI.addSkull();
@@ -1153,32 +1153,32 @@ public class GameManager : MonoBehaviour {
 				{
 					if(popEffectNum == 4)
 					{
-						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_4) as GameObject;
+						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_4);
 						popEffect.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;	
 						popEffect.SendMessage("set", grid.grid[list[i].x, list[i].y].num, SendMessageOptions.DontRequireReceiver);
 						
 					}
 					else if(popEffectNum == 3)
 					{
-						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_3) as GameObject;
+						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_3);
 						popEffect.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;	
 						popEffect.SendMessage("set", grid.grid[list[i].x, list[i].y].num, SendMessageOptions.DontRequireReceiver);
 					}
 					else if(popEffectNum == 2)
 					{
-						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_2) as GameObject;
+						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_2);
 						popEffect.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;	
 						popEffect.SendMessage("set", grid.grid[list[i].x, list[i].y].num, SendMessageOptions.DontRequireReceiver);
 					}
 					else if(popEffectNum == 1)
 					{
-						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_1) as GameObject;
+						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_1);
 						popEffect.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;	
 						popEffect.SendMessage("set", grid.grid[list[i].x, list[i].y].num, SendMessageOptions.DontRequireReceiver);
 					}
 					else if(popEffectNum == 0)
 					{
-						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_0) as GameObject;
+						GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_0);
 						popEffect.transform.localPosition = grid.grid[list[i].x, list[i].y].transform.localPosition;	
 						popEffect.SendMessage("set", grid.grid[list[i].x, list[i].y].num, SendMessageOptions.DontRequireReceiver);
 					}
@@ -1803,10 +1803,10 @@ public class GameManager : MonoBehaviour {
 
 	public void boom(GameObject obj){
 		
-		GameObject b_obj = NGUITools.AddChild(effectPanel, boomEffect) as GameObject;
+		GameObject b_obj = NGUITools.AddChild(effectPanel, boomEffect);
 		b_obj.transform.localPosition = obj.transform.localPosition;
 	
-		GameObject b_obj2 = NGUITools.AddChild(effectPanel, bombEffect) as GameObject;
+		GameObject b_obj2 = NGUITools.AddChild(effectPanel, bombEffect);
 		b_obj2.transform.localPosition = obj.transform.localPosition;
 		
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_boom"), 0.8f);
@@ -1931,7 +1931,7 @@ public class GameManager : MonoBehaviour {
 		bg.alpha = 1f;
 		
 
-		GameObject eff = NGUITools.AddChild(effectPanel, hammerEffect) as GameObject;
+		GameObject eff = NGUITools.AddChild(effectPanel, hammerEffect);
 		eff.transform.localPosition = new Vector3(1000, 0 ,0);
 		eff.SendMessage("setPos", selectCube.transform.localPosition, SendMessageOptions.DontRequireReceiver);
 		
@@ -1953,7 +1953,7 @@ public class GameManager : MonoBehaviour {
 	IEnumerator magicStick(CubeScript cube){
 		isSelected = true;
 		
-		GameObject eff = NGUITools.AddChild(effectPanel, magicSticEffect) as GameObject;
+		GameObject eff = NGUITools.AddChild(effectPanel, magicSticEffect);
 		eff.transform.localPosition = selectCube.transform.localPosition + new Vector3(10, -10, 0);
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_item_magicStic"), 1f);
 		
@@ -2084,7 +2084,7 @@ public class GameManager : MonoBehaviour {
 		
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_item_rainbow"), 1f);
 		
-		GameObject eff = NGUITools.AddChild(effectPanel, changeEffect) as GameObject;
+		GameObject eff = NGUITools.AddChild(effectPanel, changeEffect);
 		eff.transform.localPosition = selectCube.transform.localPosition + new Vector3(-4, +2, 0);
 		
 		yield return new WaitForSeconds(0.5f);
@@ -2370,7 +2370,7 @@ public class GameManager : MonoBehaviour {
 		List<GameObject> bombList = new List<GameObject>();
 		for(int j=0; j<cnt; j++)
 		{
-			GameObject eff = NGUITools.AddChild(effectPanel, meteoEffect) as GameObject;
+			GameObject eff = NGUITools.AddChild(effectPanel, meteoEffect);
 			eff.transform.localPosition = new Vector3(1000, 0, 0);
 			eff.transform.localScale = new Vector3(2, 2, 1);
 			
@@ -2456,7 +2456,7 @@ public class GameManager : MonoBehaviour {
 		
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_ice"), 0.4f);
 		
-		GameObject scoreEffect = NGUITools.AddChild(effectPanel, addScorePrefab) as GameObject;
+		GameObject scoreEffect = NGUITools.AddChild(effectPanel, addScorePrefab);
 		scoreEffect.transform.localPosition = cube.transform.localPosition;
 		// Each meteor shows a fixed 1000 point effect.
 		scoreEffect.SendMessage("init", 1000, SendMessageOptions.DontRequireReceiver);
@@ -2469,7 +2469,7 @@ public class GameManager : MonoBehaviour {
 			{
 				lastChangeList[k].pop();
 				
-				GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_4) as GameObject;
+				GameObject popEffect = NGUITools.AddChild(effectPanel, popPrefab_4);
 				popEffect.transform.localPosition = grid.grid[lastChangeList[k].x, lastChangeList[k].y].transform.localPosition;	
 				popEffect.SendMessage("set", grid.grid[lastChangeList[k].x, lastChangeList[k].y].num, SendMessageOptions.DontRequireReceiver);
 				

@@ -305,7 +305,7 @@ public class MenuManager : MonoBehaviour
 					int rand = System.Convert.ToInt32(LoadVars.Instance.StringToBinary(friendNum),2)%23+1;
 					
 					GameObject frinedBtn= NGUITools.AddChild (mapBtns, friendPrefab);
-					frinedBtn.transform.localPosition = new Vector3 ((float)LoadVars.Instance.btnPosX[stage-1] * Vars.screenWid, (float)LoadVars.Instance.btnPosY[stage-1] + 2120, 0);
+					frinedBtn.transform.localPosition = new Vector3 (LoadVars.Instance.btnPosX[stage-1] * Vars.screenWid, LoadVars.Instance.btnPosY[stage-1] + 2120, 0);
 					frinedBtn.transform.FindChild("img").GetComponent<UISprite>().spriteName = "unknown_"+rand;
 					frinedBtn.transform.FindChild("nick").GetComponent<UILabel>().text = splits2[1].ToString();	
 				}

@@ -452,7 +452,7 @@ public class Panel_UI : MonoBehaviour {
 				scoreTxt.animation.Play("AddScoreAnim");
 			}
 			// The gauge fill is clamped to 1, so points beyond the goal leave it full.
-			float rate = (float)curScore / (float)targetScore;
+			float rate = (float)curScore / targetScore;
 			if(rate > 1){
 				rate = 1;
 			}

@@ -302,7 +302,7 @@ public class Panel_gameEnd : MonoBehaviour {
             star1.spriteName = "star_bg_fill";
             star1.animation.Play("starEffect");
 
-            GameObject pop = (GameObject)NGUITools.AddChild(this.gameObject, winPopEffect);
+            GameObject pop = NGUITools.AddChild(this.gameObject, winPopEffect);
 
             pop.transform.localPosition = star1.transform.localPosition + winObj.transform.localPosition;
 
@@ -319,7 +319,7 @@ public class Panel_gameEnd : MonoBehaviour {
             star2.spriteName = "star_bg_fill";
             star2.animation.Play("starEffect");
 
-            GameObject pop = (GameObject)NGUITools.AddChild(this.gameObject, winPopEffect);
+            GameObject pop = NGUITools.AddChild(this.gameObject, winPopEffect);
 
             pop.transform.localPosition = star2.transform.localPosition + winObj.transform.localPosition;
 
@@ -336,7 +336,7 @@ public class Panel_gameEnd : MonoBehaviour {
             star3.spriteName = "star_bg_fill";
             star3.animation.Play("starEffect");
 
-            GameObject pop = (GameObject)NGUITools.AddChild(this.gameObject, winPopEffect);
+            GameObject pop = NGUITools.AddChild(this.gameObject, winPopEffect);
 
             pop.transform.localPosition = star3.transform.localPosition + winObj.transform.localPosition;
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_star3"), 0.5f);

@@ -15,7 +15,7 @@ public class TitleManager : MonoBehaviour {
 		// Reference aspect is 5:3 height to width; screenWid is that over the actual aspect, e.g.
 		// a 16:9 portrait screen gives 1.667/1.778 = 0.94.
 		float wid = 5f/3f;
-		float s = (float)Screen.height / (float)Screen.width;
+		float s = (float)Screen.height / Screen.width;
 		Vars.screenWid = (wid / s);
 		bg.transform.localScale = new Vector3(Vars.screenWid, 1f,1f);
 
