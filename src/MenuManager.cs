@@ -296,7 +296,7 @@ public class MenuManager : MonoBehaviour
 			if (friendNum == myNum) {
 				continue;
 			}
-			int stage = int.Parse(splits2[2].ToString ());
+			int stage = int.Parse(splits2[2]);
 			if (stage > 0 && stage <= Vars.maxStage)
 			{
 				if (arrCheck[stage] == 0 && stage != Vars.clearStage + 1)
@@ -307,7 +307,7 @@ public class MenuManager : MonoBehaviour
 					GameObject frinedBtn= NGUITools.AddChild (mapBtns, friendPrefab);
 					frinedBtn.transform.localPosition = new Vector3 (LoadVars.Instance.btnPosX[stage-1] * Vars.screenWid, LoadVars.Instance.btnPosY[stage-1] + 2120, 0);
 					frinedBtn.transform.FindChild("img").GetComponent<UISprite>().spriteName = "unknown_"+rand;
-					frinedBtn.transform.FindChild("nick").GetComponent<UILabel>().text = splits2[1].ToString();	
+					frinedBtn.transform.FindChild("nick").GetComponent<UILabel>().text = splits2[1];	
 				}
 			}
 		}

@@ -278,8 +278,8 @@ public class Panel_gameEnd : MonoBehaviour {
             target.GetComponent<UISprite>().spriteName = "unknown_" + result;
 
 
-            target.transform.FindChild("nickTxt").GetComponent<UILabel>().text = strArr2[1].ToString();
-            target.transform.FindChild("scoreTxt").GetComponent<UILabel>().text = strArr2[2].ToString();
+            target.transform.FindChild("nickTxt").GetComponent<UILabel>().text = strArr2[1];
+            target.transform.FindChild("scoreTxt").GetComponent<UILabel>().text = strArr2[2];
 
 
         }

@@ -133,8 +133,8 @@ public class Panel_timeRank : MonoBehaviour {
 			list_part.name = "Rank_" + (i+1);
 			list_part.transform.localPosition = new Vector3(0, 0 - i * 90, 0);
 			list_part.transform.FindChild("img").GetComponent<UISprite>().spriteName = "unknown_" + imgRandom;
-			list_part.transform.FindChild("nickTxt").GetComponent<UILabel>().text = data[1].ToString();
-			list_part.transform.FindChild("scoreTxt").GetComponent<UILabel>().text = data[2].ToString();
+			list_part.transform.FindChild("nickTxt").GetComponent<UILabel>().text = data[1];
+			list_part.transform.FindChild("scoreTxt").GetComponent<UILabel>().text = data[2];
 			list_part.transform.FindChild("rankTxt").GetComponent<UILabel>().text = (i+1).ToString();
 			
 			if (i == 0) {
@@ -152,7 +152,7 @@ public class Panel_timeRank : MonoBehaviour {
 			}
 
 			//본인아이디를 찾아라!!
-			if (data[0].ToString() == Vars.id) {
+			if (data[0] == Vars.id) {
 				matchMyRank = list_part;
 				list_part.GetComponent<UISprite>().color = new Color(1, 1, 0.5176471f);
 			}
