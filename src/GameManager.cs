@@ -534,8 +534,7 @@ public class GameManager : MonoBehaviour {
 	public void tutoChangeColor(){
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_item"), 0.5f);
 		// The tutorial always changes to colour 1.
-		int num = 1;
-		StartCoroutine(change(num));
+		StartCoroutine(change(1));
 		panel_UI.useItem(3);
 		useItemNum = 0;
 		bg.alpha = 1f;
@@ -1082,9 +1081,7 @@ public class GameManager : MonoBehaviour {
 		// cube is removed.
 		if(Vars.mode == Vars.MODE.ADVENTURE)
 		{
-			int num = list[0].num;
-			int count = list.Count;
-			panel_UI.checkAdventureClear(num, count);
+			panel_UI.checkAdventureClear(list[0].num, list.Count);
 		}
 
 		grid.ClearVisitedList();

@@ -28,12 +28,11 @@ public class Levels : Singleton<Levels>
 		bubbleCount = 0;
 		ladybugCount = 0;
 
-		int stageName = stage;
-		selectStage = stageName;
+		selectStage = stage;
 		testMode = false;
 		if (!testMode)
 		{
-			data = Resources.Load("map/" + stageName, typeof(TextAsset)) as TextAsset;
+			data = Resources.Load("map/" + stage, typeof(TextAsset)) as TextAsset;
 			if (data == null)
 			{
 				return;
@@ -106,7 +105,7 @@ public class Levels : Singleton<Levels>
 				string directoryPath = Application.persistentDataPath;
 				directoryPath = directoryPath.Substring(0,directoryPath.LastIndexOf('/'));
 				// 이것으로 파일의 위치값을 결정.
-				directoryPath = System.IO.Path.Combine(directoryPath,"00"+stageName+".txt");
+				directoryPath = System.IO.Path.Combine(directoryPath,"00"+stage+".txt");
 				if(System.IO.File.Exists(directoryPath))
 				{
 					file = new System.IO.FileStream(directoryPath,System.IO.FileMode.Open,System.IO.FileAccess.Read);
@@ -272,11 +271,10 @@ public class Levels : Singleton<Levels>
 		bubbleCount = 0;
 		ladybugCount = 0;
 
-		int stageName = stage;
 		testMode = false;
 		if (!testMode)
 		{
-			data = Resources.Load("map/tuto" + stageName, typeof(TextAsset)) as TextAsset;
+			data = Resources.Load("map/tuto" + stage, typeof(TextAsset)) as TextAsset;
 			if (data == null)
 			{
 				return;

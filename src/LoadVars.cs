@@ -118,8 +118,7 @@ public class LoadVars : Singleton<LoadVars>
 
 	public void newData()
 	{
-		System.DateTime dt = System.DateTime.Now;
-		string dtDate = dt.ToString("yyyy/MM/dd");
+		string dtDate = System.DateTime.Now.ToString("yyyy/MM/dd");
 		Vars.date = PlayerPrefs.GetString("date");
 		if(Vars.date != dtDate)
 		{
@@ -171,16 +170,14 @@ public class LoadVars : Singleton<LoadVars>
 		}
 		int seconds = sec % 60;
 		int minutes = sec / 60;
-		string ret = string.Format("{0:0}:{1:00}",minutes,seconds);
-		return ret;
+		return string.Format("{0:0}:{1:00}",minutes,seconds);
 	}
 
 	public int curTimeToInt()
 	{
 		System.DateTime start = new System.DateTime(2016, 7, 1, 8, 0, 0, System.DateTimeKind.Utc);
 		System.DateTime end = System.DateTime.UtcNow;
-		int ret = (int)(end - start).TotalSeconds;
-		return ret;
+		return (int)(end - start).TotalSeconds;
 	}
 	public void getChargeHeartCount()
 	{

@@ -25,8 +25,7 @@ public class MeteoEffect : MonoBehaviour {
 	/// </summary>
 	void Update () {
 		if(!start)return;
-		Vector3 tmp = myBezier.GetPointAtTime( t );
-		transform.localPosition = tmp;
+		transform.localPosition = myBezier.GetPointAtTime( t );
 		t += addTime;
 		if( t > lifeTime )
 			moveEnd();

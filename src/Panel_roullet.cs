@@ -129,9 +129,7 @@ public class Panel_roullet : MonoBehaviour
 
 			// The date is stored when the spin starts, not when it ends, so closing mid-spin still
 			// counts as today's spin.
-			DateTime CurTime = System.DateTime.Now; 
-			String toDay = CurTime.ToString("yyyy/MM/dd");
-			Vars.date = toDay;
+			Vars.date = System.DateTime.Now.ToString("yyyy/MM/dd");
 			PlayerPrefs.SetString("date", Vars.date);
 		}
 	}

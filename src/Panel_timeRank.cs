@@ -164,8 +164,7 @@ public class Panel_timeRank : MonoBehaviour {
 	void makeMyRank (string rank) {
 		int myRank = 0;
 		if (matchMyRank != null) {
-			string test = matchMyRank.transform.FindChild("rankTxt").GetComponent<UILabel>().text;
-			myRank = int.Parse(test);
+			myRank = int.Parse(matchMyRank.transform.FindChild("rankTxt").GetComponent<UILabel>().text);
 		} else {
 			myRank = int.Parse(rank) + 1;
 		}

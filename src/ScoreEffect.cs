@@ -21,8 +21,7 @@ public class ScoreEffect : MonoBehaviour {
 		tp.from = transform.localPosition;
 		tp.to = new Vector3(0f,-610f,0f);
 		// Random.Range with ints excludes 9, so the duration is 0.5 to 0.8 seconds.
-		float time = (float)Random.Range(5,9)/10;
-		tp.duration = time;
+		tp.duration = (float)Random.Range(5,9)/10;
 		tp.enabled = true;
 		tp.eventReceiver = gameObject;
 		tp.callWhenFinished = "addScore";

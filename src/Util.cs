@@ -15,8 +15,7 @@ class Util {
 
 		int  s   = sec % 60;
 		int  m   = sec / 60;
-		string _text = string.Format( "{0:0}:{1:00}" , m, s );
-		return _text;
+		return string.Format( "{0:0}:{1:00}" , m, s );
 	}
 
 	/// <summary>
