@@ -70,7 +70,7 @@ public class LoadVars : Singleton<LoadVars>
 		{
 			Vars.bgm = 1;
 			Vars.snd = 1;
-			Vars.heart = 5;
+			Vars.heart = Vars.maxHeart;
 			PlayerPrefs.SetInt("bgm",Vars.bgm);
 			PlayerPrefs.SetInt("snd",Vars.snd);
 			PlayerPrefs.SetInt("heart",Vars.heart);
@@ -140,7 +140,7 @@ public class LoadVars : Singleton<LoadVars>
 	{
 		Vars.heart +=1;
 		PlayerPrefs.SetInt("heart",Vars.heart);
-		if(Vars.heart >= 5)
+		if(Vars.heart >= Vars.maxHeart)
 		{
 			Vars.lastHeartChargeTime = 0;
 			PlayerPrefs.SetInt("lastHeartChargeTime",Vars.lastHeartChargeTime);

@@ -39,8 +39,8 @@ public class Panel_UI : MonoBehaviour {
 	public int starScore_1 = 0;
 	public int starScore_2 = 0;
 	public int starScore_3 = 0;
-	float timeAttackFullTime = 90f;
-	float timeAttackTime = 90f;
+	float timeAttackFullTime = Vars.timeAttackFullTime;
+	float timeAttackTime = Vars.timeAttackFullTime;
 	float timeAttackBarWid = 700f;
 	bool timecheck = false;
 	bool hurry = false;
