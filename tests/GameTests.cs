@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13 to 22: a stage, played through the player from Title.</summary>
+/// <summary>A stage, played through the player from Title.</summary>
 public class GameTests : IDisposable
 {
 	Session s;

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The rules the jobs rest on, through the game's own classes: Grid, LoadVars and Levels.</summary>
+/// <summary>The rules that play rests on, through the game's own classes: Grid, LoadVars and Levels.</summary>
 public class RulesTests : IDisposable
 {
 	readonly string data = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 11: the Title and Main scenes, played through the player's commands.</summary>
+/// <summary>The Title and Main scenes, played through the player's commands.</summary>
 public class TitleMainTests : IDisposable
 {
 	Session s;

@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Faults that gave a wrong result in play (issue 6), each caught where it showed.</summary>
-public class SlipTests : IDisposable
+/// <summary>Faults that gave a wrong result in play, each caught where it showed.</summary>
+public class RegressionTests : IDisposable
 {
 	Session s;
 
